@@ -50,7 +50,7 @@ namespace Microsoft.SharePoint
     /// </summary>
     public class SPSite : IDisposable
     {
-        private static readonly Dictionary<string, SPWeb> rootWebs = new Dictionary<string, SPWeb>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, SPWeb> rootWebs = new Dictionary<string, SPWeb>();
 
         public SPSite(string url)
         {
@@ -79,7 +79,7 @@ namespace Microsoft.SharePoint
     {
         public static SPContext Current
         {
-            get { return HttpContext.Current == null ? null : new SPContext(); }
+            get { return new SPContext(); }
         }
 
         public SPWeb Web
@@ -93,12 +93,11 @@ namespace Microsoft.SharePoint
         internal SPWeb(string url)
         {
             Url = url;
-            Lists = new SPListCollection();
         }
 
         public string Url { get; private set; }
 
-        public SPListCollection Lists { get; private set; }
+        public SPListCollection Lists { get; } = new SPListCollection();
     }
 
     public class SPListCollection
@@ -138,26 +137,22 @@ namespace Microsoft.SharePoint
         internal SPList(SPListCollection lists, string title)
         {
             this.lists = lists;
-            ID = Guid.NewGuid();
             Title = title;
-            Fields = new SPFieldCollection();
             Fields.Add("Title", SPFieldType.Text, true);
-            DefaultView = new SPView();
             DefaultView.ViewFields.Add("LinkTitle");
-            Items = new SPListItemCollection();
         }
 
-        public Guid ID { get; private set; }
+        public Guid ID { get; } = Guid.NewGuid();
 
         public string Title { get; private set; }
 
         public bool OnQuickLaunch { get; set; }
 
-        public SPFieldCollection Fields { get; private set; }
+        public SPFieldCollection Fields { get; } = new SPFieldCollection();
 
-        public SPView DefaultView { get; private set; }
+        public SPView DefaultView { get; } = new SPView();
 
-        public SPListItemCollection Items { get; private set; }
+        public SPListItemCollection Items { get; } = new SPListItemCollection();
 
         public void Update()
         {
@@ -228,12 +223,7 @@ namespace Microsoft.SharePoint
 
     public class SPView
     {
-        public SPView()
-        {
-            ViewFields = new SPViewFieldCollection();
-        }
-
-        public SPViewFieldCollection ViewFields { get; private set; }
+        public SPViewFieldCollection ViewFields { get; } = new SPViewFieldCollection();
 
         public void Update()
         {
@@ -319,18 +309,16 @@ namespace Microsoft.SharePoint
     /// </summary>
     public class SPFieldLookupValue
     {
-        private readonly int lookupId;
-        private readonly string lookupValue;
+        private readonly string value;
 
         public SPFieldLookupValue(int lookupId, string lookupValue)
         {
-            this.lookupId = lookupId;
-            this.lookupValue = lookupValue;
+            value = lookupId + ";#" + lookupValue;
         }
 
         public override string ToString()
         {
-            return lookupId + ";#" + lookupValue;
+            return value;
         }
     }
 }
