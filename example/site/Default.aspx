@@ -30,7 +30,11 @@
         {
             child.RenderControl(writer);
         }
-        writer.Write(part.Visible ? "</body></html>" : "The OrgChart feature is deactivated.</body></html>");
+        if (!part.Visible)
+        {
+            writer.Write("The OrgChart feature is deactivated.");
+        }
+        writer.Write("</body></html>");
     }
 </script>
 <orgchart:OrgChartWebPart ID="part" runat="server" />
