@@ -48,7 +48,7 @@ namespace OrgChart.Tests
                     string tom = Employee("Tom", "COO", Employee("Mary", "Sr VP"));
                     Assert.Contains(Chart(Employee("John", "CEO", steve, tom), Employee("Test", "XYZ")), client.DownloadString(page + "?feature=activate"));
                     Assert.Contains("deactivated", client.DownloadString(page + "?feature=deactivate"));
-                    Assert.DoesNotContain("<u>John</u>", client.DownloadString(page));
+                    Assert.Contains(Chart(), client.DownloadString(page));
                 }
                 finally
                 {
@@ -82,15 +82,16 @@ namespace OrgChart.Tests
         }
 
         [Fact]
-        public void ChartWritesEachRootOnceEncodedWithTheReportsNamingIt()
+        public void ChartWritesEachRootOnceEncodedWithItsOwnReports()
         {
             SPWeb web = new SPSite("http://roots").RootWeb;
             SPList list = web.Lists[web.Lists.Add("OrgChart", string.Empty, SPListTemplateType.GenericList)];
             SPListItem ann = AddItem(list, "Ann", "CEO", null);
             AddItem(list, "<b>Bob</b>", "R&D", null);
             AddItem(list, "Cat", "CTO", new SPFieldLookupValue(ann.ID, "Ann"));
+            AddItem(list, "Ann", "CFO", null);
 
-            Assert.Equal(Chart(Employee("Ann", "CEO", Employee("Cat", "CTO")), Employee("&lt;b&gt;Bob&lt;/b&gt;", "R&amp;D")), new ChartControl().ChartFor("http://roots/sub/page.aspx"));
+            Assert.Equal(Chart(Employee("Ann", "CEO", Employee("Cat", "CTO")), Employee("&lt;b&gt;Bob&lt;/b&gt;", "R&amp;D"), Employee("Ann", "CFO")), new ChartControl().ChartFor("http://roots/sub/page.aspx"));
         }
     }
 }

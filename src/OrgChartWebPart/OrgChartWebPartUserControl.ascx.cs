@@ -41,8 +41,8 @@ namespace OrgChart.OrgChartWebPart
             {
                 SPWeb web = site.RootWeb;
                 SPList list = web.Lists.TryGetList("OrgChart");
-                // Get all items as List<SPListItem>
-                listItems = GetListItemsAsList(list.Items);
+                // Get all items as List<SPListItem>; with no list there are none and the chart is empty
+                listItems = list == null ? new List<SPListItem>() : GetListItemsAsList(list.Items);
             }
 
             // Get the items which don't have any Manager value
@@ -67,10 +67,10 @@ namespace OrgChart.OrgChartWebPart
         /// <param name="item"></param>
         private void GenerateChilRecords(SPListItem item)
         {
-            // A lookup value is stored as "id;#text", so the part after '#' is the manager's name;
-            // children are matched by name, not ID, so two employees with the same name share
-            // their reports.
-            List<SPListItem> childItems = listItems.Where(i => (i["Manager"] == null ? "" : i["Manager"].ToString().Split('#')[1]) == (item["Employee"]).ToString()).ToList<SPListItem>();
+            // A lookup value is stored as "id;#text", so the part before ';' is the manager's ID;
+            // children are matched by ID, not name, so employees with the same name keep their own
+            // reports.
+            List<SPListItem> childItems = listItems.Where(i => (i["Manager"] == null ? "" : i["Manager"].ToString().Split(';')[0]) == item.ID.ToString()).ToList<SPListItem>();
             if (childItems.Count > 0)
             {
                 image = "<img class='image' src='../../../_layouts/OrgChart/Img/Collapse.png'></img>";
