@@ -49,7 +49,7 @@ namespace OrgChart.OrgChartWebPart
             List<SPListItem> parentItems = listItems.Where(i => (i["Manager"] == null ? "" : i["Manager"]).ToString() == "").ToList<SPListItem>();
             foreach (SPListItem item in parentItems)
             {
-                GenerateChilRecords(item);
+                GenerateChildRecords(item);
                 orgBody  += childRecords;
                 // childRecords is shared by every recursive call, so it must be cleared before the
                 // next root or that root's markup would be appended twice.
@@ -65,7 +65,7 @@ namespace OrgChart.OrgChartWebPart
         /// Get all the immediate child records for a given item
         /// </summary>
         /// <param name="item"></param>
-        private void GenerateChilRecords(SPListItem item)
+        private void GenerateChildRecords(SPListItem item)
         {
             // A lookup value is stored as "id;#text", so the part before ';' is the manager's ID;
             // children are matched by ID, not name, so employees with the same name keep their own
@@ -91,7 +91,7 @@ namespace OrgChart.OrgChartWebPart
 
                 foreach (SPListItem childItem in childItems)
                 {
-                    GenerateChilRecords(childItem);
+                    GenerateChildRecords(childItem);
                 }
 
                 childRecords += "</ul></li>";
